@@ -1,0 +1,21 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GameTypeManager : MonoBehaviour
+{
+    public Button resumeButton;
+
+    /// <summary>
+    /// Read by Board.Start: true generates a new board, false loads the save.
+    /// </summary>
+    public static bool isNewGame;
+
+    void Awake(){
+        if(resumeButton != null){
+    		if(File.Exists(Application.persistentDataPath + "/savedModel.gd")) {
+    			resumeButton.interactable = true;
+    		}
+    	}
+    }
+}
