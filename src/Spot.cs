@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Spot : MonoBehaviour
+{
+	public Vector3 position;
+	public List<Tile> tiles;
+}
