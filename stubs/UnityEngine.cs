@@ -376,7 +376,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Calls the method of that name and argument count, private ones and base classes' included.
 		/// </summary>
-		public static object Call(object target, string name, params object[] args)
+		internal static object Call(object target, string name, params object[] args)
 		{
 			var key = (target.GetType(), name, args.Length);
 			if (!methods.TryGetValue(key, out var method))
