@@ -135,13 +135,14 @@ public static class Host
 				Make<Text>("Message", gameOver).text = "Game Over";
 				var prefabs = Make("Prefabs", root);
 				prefabs.SetActive(false);
-				var tile = Make<Image>("Tile", prefabs).gameObject;
-				var toggle = tile.AddComponent<Toggle>();
-				toggle.targetGraphic = tile.GetComponent<Image>();
-				Set(tile.AddComponent<Tile>(), ("toggle", toggle), ("overlay", Make<Image>("Overlay", tile)), ("suit", Make<Image>("Suit", tile)),
+				var background = Make<Image>("Tile", prefabs);
+				var toggle = background.gameObject.AddComponent<Toggle>();
+				toggle.targetGraphic = background;
+				var tile = background.gameObject.AddComponent<Tile>();
+				Set(tile, ("toggle", toggle), ("overlay", Make<Image>("Overlay", tile.gameObject)), ("suit", Make<Image>("Suit", tile.gameObject)),
 					("selected", yellow), ("inactive", grey), ("hint", green),
 					("overlays", new List<Sprite> { new Sprite() }), ("suits", Enumerable.Range(0, 36).Select(i => new Sprite()).ToList()));
-				Set(board, ("spotPrefab", Make<Spot>("Spot", prefabs)), ("tilePrefab", tile.GetComponent<Tile>()), ("tilesCount", count), ("gameOver", gameOver));
+				Set(board, ("spotPrefab", Make<Spot>("Spot", prefabs)), ("tilePrefab", tile), ("tilesCount", count), ("gameOver", gameOver));
 				break;
 			case "3":
 			case "4":

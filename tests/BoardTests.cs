@@ -87,10 +87,11 @@ public class BoardTests : HostTest
 		NewGame();
 		Click("Undo");
 		Assert.Contains("0  6  4", screen);
+		var before = Data.Load().tiles.Select(t => t.ToString()).OrderBy(t => t).ToList();
 		ClickFreePair();
 		Click("Undo");
 		Assert.Contains("0  6  4", screen);
-		Assert.Equal(64, Data.Load().tiles.Count);
+		Assert.Equal(before, Data.Load().tiles.Select(t => t.ToString()).OrderBy(t => t));
 	}
 
 	[Fact]
