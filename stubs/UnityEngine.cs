@@ -421,11 +421,12 @@ namespace UnityEngine
 				if (b && b.gameObject.activeInHierarchy)
 					Call(b, "Update");
 			foreach (var r in routines.ToArray())
-				if (!r.owner || !r.owner.gameObject.activeInHierarchy || r.ready())
+				if (!r.owner || !r.owner.gameObject.activeInHierarchy)
+					routines.Remove(r);
+				else if (r.ready())
 				{
 					routines.Remove(r);
-					if (r.owner && r.owner.gameObject.activeInHierarchy)
-						Step(r);
+					Step(r);
 				}
 			foreach (var i in invokes.ToArray())
 				if (i.time <= time + 1e-4)
@@ -489,7 +490,7 @@ namespace UnityEngine
 		{
 			for (var t = type; t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField))))
+					if (f.IsPublic || f.IsDefined(typeof(SerializeField)))
 						yield return f;
 		}
 
