@@ -38,8 +38,7 @@ public class NotificationCenter
 		observers[name].RemoveAll(o => o.Key == null);
 		foreach (var o in observers[name].ToArray())
 		{
-			if (o.Key != null)
-				o.Key.SendMessage(o.Value);
+			o.Key.SendMessage(o.Value);
 		}
 	}
 }
