@@ -42,7 +42,7 @@ public struct Data
 
 					// A tile matching the suit below it in the same stack is shifted by a random
 					// amount; the modulo keeps suits in 0..35.
-					e.suit = e.suit == lastSuit ? (e.suit + UnityEngine.Random.Range(0, 35)) % 36 : e.suit;
+					e.suit = e.suit == lastSuit ? (e.suit + UnityEngine.Random.Range(1, 36)) % 36 : e.suit;
 					lastSuit = e.suit;
 					tiles.Add(e);
 				}

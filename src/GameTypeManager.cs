@@ -13,7 +13,7 @@ public class GameTypeManager : MonoBehaviour
 
     void Awake(){
         if(resumeButton != null){
-    		if(File.Exists(Application.persistentDataPath + "/savedModel.gd")) {
+    		if(Data.HasSavedGame()) {
     			resumeButton.interactable = true;
     		}
     	}

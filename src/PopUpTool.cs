@@ -20,12 +20,13 @@ public class PopUpTool : MonoBehaviour
 
 						if (string.IsNullOrEmpty (www.error) && !string.IsNullOrEmpty (www.text)) {
 								IDictionary jDict = Json.Deserialize (www.text) as IDictionary;
-								if (jDict.Contains ("popups")) {
+								if (jDict != null && jDict.Contains ("popups")) {
 										foreach (var item in (jDict ["popups"] as IList)) {
 												popups.Add (new PopUp (item as IDictionary));
 										}
 								}
 						}
+						www.Dispose ();
 
 						// This is raised even after a failed request, so listeners still update
 						// their has-offers flags.

@@ -9,6 +9,7 @@ public class PopUpToolBase : MonoBehaviour
 	protected NativePopUp nativePopUp;
 	protected bool isRequestConfirmed;
 	protected DateTime startTime;
+	PopUpTool.PopUpsLoaded onPopUpsLoaded;
 
 	static bool hasPopUpsBase = true;
 
@@ -16,7 +17,7 @@ public class PopUpToolBase : MonoBehaviour
 	{
 		// Subscribing in Awake means the handler is in place before PopUpTool's Start raises the
 		// event.
-		PopUpTool.OnPopUpsLoaded += delegate(System.Collections.Generic.List<PopUp> _popups) {
+		PopUpTool.OnPopUpsLoaded += onPopUpsLoaded = delegate(System.Collections.Generic.List<PopUp> _popups) {
 						foreach (PopUp popup in _popups) {
 								if (popup.screen.Equals (screen.ToString (), StringComparison.OrdinalIgnoreCase)) {
 										popups.Add (popup);
@@ -29,6 +30,11 @@ public class PopUpToolBase : MonoBehaviour
 		// The notification name is the enum name, for example "RemoveAds" as posted by the
 		// RemoveAds button.
 		NotificationCenter.DefaultCenter ().AddObserver (this, screen.ToString (), "Activate");
+	}
+
+	void OnDestroy ()
+	{
+		PopUpTool.OnPopUpsLoaded -= onPopUpsLoaded;
 	}
 
 	public void Activate ()

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class RemoveAdsTool : PopUpToolBase
 {
@@ -7,16 +8,23 @@ public class RemoveAdsTool : PopUpToolBase
 
 	public static bool ShouldShowAds ()
 	{
-		Debug.Log("[ShouldShowAds] " + DateTime.Now.Subtract(DateTime.MinValue).TotalSeconds + " " + PlayerPrefs.GetFloat("ShowAdsTime_Seconds"));
-		// Times are seconds since DateTime.MinValue, stored as a float. When the key is absent it
-		// reads 0, so ads show.
-		return (float)DateTime.Now.Subtract (DateTime.MinValue).TotalSeconds > PlayerPrefs.GetFloat ("ShowAdsTime_Seconds");
+		Debug.Log("[ShouldShowAds] " + DateTime.Now.Subtract(DateTime.MinValue).TotalSeconds + " " + GetShowAdsTime());
+		// Times are seconds since DateTime.MinValue, stored as a double in a string, as a float cannot
+		// hold them to the second. When the key is absent it reads 0, so ads show.
+		return DateTime.Now.Subtract (DateTime.MinValue).TotalSeconds > GetShowAdsTime ();
 	}
 
 	public static float DelayToShowAds()
 	{
-		Debug.Log("[DelayToShowAds] " + (PlayerPrefs.GetFloat ("ShowAdsTime_Seconds") - DateTime.Now.Subtract (DateTime.MinValue).TotalSeconds));
-		return PlayerPrefs.GetFloat ("ShowAdsTime_Seconds") - (float)DateTime.Now.Subtract (DateTime.MinValue).TotalSeconds;
+		Debug.Log("[DelayToShowAds] " + (GetShowAdsTime () - DateTime.Now.Subtract (DateTime.MinValue).TotalSeconds));
+		return (float)(GetShowAdsTime () - DateTime.Now.Subtract (DateTime.MinValue).TotalSeconds);
+	}
+
+	static double GetShowAdsTime ()
+	{
+		double seconds;
+		double.TryParse (PlayerPrefs.GetString ("ShowAdsTime_Seconds"), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds);
+		return seconds;
 	}
 
 	protected override void Process (PopUp popup)
@@ -29,7 +37,7 @@ public class RemoveAdsTool : PopUpToolBase
 		// An existing ad-free period is only extended, never shortened.
 		if(DelayToShowAds() < seconds)
 		{
-			PlayerPrefs.SetFloat("ShowAdsTime_Seconds", (float)DateTime.Now.Subtract (DateTime.MinValue).TotalSeconds + seconds);
+			PlayerPrefs.SetString("ShowAdsTime_Seconds", (DateTime.Now.Subtract (DateTime.MinValue).TotalSeconds + seconds).ToString ("R", CultureInfo.InvariantCulture));
 		}
 
 		admob.Admob.Instance().removeBanner("defaultBanner");

@@ -75,7 +75,7 @@ namespace UnityEngine
 			obj.destroyed = true;
 			if (obj is GameObject go)
 			{
-				go.components.ForEach(c => c.destroyed = true);
+				go.components.ForEach(c => { c.destroyed = true; Engine.Call(c, "OnDestroy"); });
 				foreach (var child in go.transform.children.ToArray())
 					Destroy(child.gameObject);
 				(go.transform.parent?.children ?? Engine.roots).Remove(go.transform);
@@ -204,7 +204,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class WWW
+	public class WWW : IDisposable
 	{
 		readonly Task<string> download;
 
@@ -217,6 +217,7 @@ namespace UnityEngine
 
 		public string text => download.IsCompletedSuccessfully ? download.Result : "";
 		public string error => download.IsFaulted ? download.Exception.InnerException.Message : null;
+		public void Dispose() => download.Dispose();
 	}
 
 	public class Sprite : Object
@@ -238,7 +239,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.OSXEditor;
-		public static string persistentDataPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Tiles");
+		public static string persistentDataPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "Tiles");
 
 		public static void OpenURL(string url)
 		{

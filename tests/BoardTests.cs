@@ -153,12 +153,12 @@ public class BoardTests : HostTest
 	}
 
 	[Fact]
-	public void GameTypeManagerEnablesResumeWhenASavedModelExists()
+	public void GameTypeManagerKeepsResumeOffWithoutASaveWhateverFilesLie()
 	{
 		Directory.CreateDirectory(Application.persistentDataPath);
 		File.WriteAllText(Path.Combine(Application.persistentDataPath, "savedModel.gd"), "");
 		Start("1");
-		Assert.Contains("2 Continue\n", screen);
+		Assert.Contains("2 Continue disabled", screen);
 	}
 
 	[Fact]

@@ -100,7 +100,7 @@ public class OfferTests : HostTest
 		var tool = new GameObject("Tool").AddComponent<RemoveAdsTool>();
 		var process = typeof(RemoveAdsTool).GetMethod("Process", BindingFlags.NonPublic | BindingFlags.Instance);
 		process.Invoke(tool, new object[] { new PopUp(Offer("a")) });
-		Assert.InRange(RemoveAdsTool.DelayToShowAds(), 2 * 3600 - 4096, 2 * 3600 + 4096);
+		Assert.InRange(RemoveAdsTool.DelayToShowAds(), 2 * 3600 - 5, 2 * 3600);
 		process.Invoke(tool, new object[] { new PopUp(Offer("b", 10L)) });
 		var tenHours = RemoveAdsTool.DelayToShowAds();
 		process.Invoke(tool, new object[] { new PopUp(Offer("c", 1L)) });
