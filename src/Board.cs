@@ -499,7 +499,7 @@ public class Board : MonoBehaviour
 		var i = 0;
 		foreach (var item in data.solution)
 		{
-			SelectByEnitity(item);
+			SelectByEntity(item);
 			// The wait alternates: 0.1 s after the first tile of a pair and 0.6 s after the
 			// second.
 			yield return new WaitForSeconds((i++) % 2 * .5f + .1f);
@@ -507,7 +507,7 @@ public class Board : MonoBehaviour
 	}
 
 
-	public void SelectByEnitity(TileEntity entity)
+	public void SelectByEntity(TileEntity entity)
 	{
 		foreach (Spot spot in spots)
 		{
