@@ -317,7 +317,7 @@ public class Board : MonoBehaviour
 				if (show)
 				{
 					TileEntity entity = entities[spot.tiles.IndexOf(tile)];
-					tile.Init(entity, (arg0) => { 
+					tile.Init(entity, (isOn) => { 
                         NotificationCenter.DefaultCenter().PostNotification("SelectTile");
                         Select(tile); 
                     });
@@ -426,10 +426,10 @@ public class Board : MonoBehaviour
 		}
 	}
 
-	IEnumerator HideTiles(Tile arg0, Tile arg1)
+	IEnumerator HideTiles(Tile tile0, Tile tile1)
 	{
-		var tileGo0 = Instantiate(arg0.gameObject, this.transform.parent) as GameObject;
-		var tileGo1 = Instantiate(arg1.gameObject, this.transform.parent) as GameObject;
+		var tileGo0 = Instantiate(tile0.gameObject, this.transform.parent);
+		var tileGo1 = Instantiate(tile1.gameObject, this.transform.parent);
 
 		var sign = tileGo0.transform.position.x > tileGo1.transform.position.x ? 1 : -1;
 		var max = 60;
